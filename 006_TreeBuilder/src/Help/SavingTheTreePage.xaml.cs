@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace TreeBuilder.Help {
+	/// <summary>
+	/// Логика взаимодействия для SavingTheTreePage.xaml
+	/// </summary>
+	public partial class SavingTheTreePage : Page {
+		/// <summary>
+		/// InitializeComponent loads SavingTheTreePage.xaml, which declares no child elements.
+		/// </summary>
+		public SavingTheTreePage() {
+			InitializeComponent();
+		}
+	}
+}
