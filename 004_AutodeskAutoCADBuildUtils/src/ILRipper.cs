@@ -33,9 +33,9 @@ namespace Autodesk.AutoCAD.Build.Utils
             inputassemblyname = Path.GetFullPath( inputassemblyname );
             outputassemblyname = Path.GetFullPath( outputassemblyname );
 
-            // A trailing backslash marks a folder, so the input's file name is appended and no
-            // "_i" suffix is added.
-            if( outputassemblyname.EndsWith( "\\" ) )
+            // A trailing backslash, or the platform's own separator, marks a folder, so the
+            // input's file name is appended and no "_i" suffix is added.
+            if( outputassemblyname.EndsWith( "\\" ) || outputassemblyname.EndsWith( Path.DirectorySeparatorChar.ToString() ) )
                 outputassemblyname += Path.GetFileName( inputassemblyname );
 
             // The output folder must exist before ILAsm writes into it; a failure here ends the
@@ -158,7 +158,7 @@ namespace Autodesk.AutoCAD.Build.Utils
 
         /// <summary>
         /// Gives the output the source's creation and write times so isUptodate can later detect an
-        /// unchanged source by an exact write-time match.
+        /// unchanged source by a write-time match.
         /// </summary>
         public bool UpdateFileTimes(string destfn,FileInfo fileinf)
         {
@@ -203,7 +203,9 @@ namespace Autodesk.AutoCAD.Build.Utils
             FileInfo tarfile = new FileInfo( destfile );
 
 
-            return ( orgfile.LastWriteTime == tarfile.LastWriteTime );
+            // Compared to the microsecond, the finest time that Mono sets on Linux; Windows keeps
+            // the exact copy, which still matches.
+            return ( orgfile.LastWriteTime.Ticks / 10 == tarfile.LastWriteTime.Ticks / 10 );
 
         }
 
