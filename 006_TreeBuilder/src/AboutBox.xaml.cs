@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Drarenor.Controls;
-using TreeBuilder.Properties;
 
 namespace TreeBuilder
 {

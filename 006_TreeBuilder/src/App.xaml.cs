@@ -33,7 +33,7 @@ namespace TreeBuilder
         {
             Exception ex = (Exception)e.ExceptionObject;
 
-            MsgBox.Show(ex.ToString(), "Unhandled exception", null, MsgBoxButtons.OK, MsgBoxImages.Stop, null);
+            MsgBox.Show(ex.ToString(), "Unhandled exception", null, MsgBoxButtons.Ok, MsgBoxImages.Stop, null);
         }
 
         private void Application_Startup(object sender, StartupEventArgs e)
@@ -67,7 +67,10 @@ namespace TreeBuilder
             else
             {
                 OpenLastOpenedTrees();
-                Task.Factory.StartNew(CheckUpdate);
+                if (ApplicationSettings.Default.CheckUpdates)
+                {
+                    Task.Factory.StartNew(CheckUpdate);
+                }
             }
         }
 

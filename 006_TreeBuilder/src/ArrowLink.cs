@@ -92,8 +92,8 @@ namespace TreeBuilder
 					((Canvas) oldParent).Children.Remove(_head);
 
 				// The check stops the head being added twice when the parent has not really
-				// changed.
-				if (Parent != null && Parent != oldParent)
+				// changed, or when a delete's undo has already put it back.
+				if (Parent != null && Parent != oldParent && !((Canvas)Parent).Children.Contains(_head))
 					((Canvas)Parent).Children.Add(_head);
 
 				RefreshHeadPosition();
@@ -180,7 +180,7 @@ namespace TreeBuilder
 		{
 			InitializeComponent();
 
-			Initialize(ArrowSettings.Default.Stroke, ArrowSettings.Default.Thickness, ArrowSettings.Default.DashStyle, ArrowSettings.Default.VerticalOffset);
+			Initialize(Settings.ArrowSettings.Default.Stroke, Settings.ArrowSettings.Default.Thickness, Settings.ArrowSettings.Default.DashStyle, Settings.ArrowSettings.Default.VerticalOffset);
 		}
 
 		/// <summary>

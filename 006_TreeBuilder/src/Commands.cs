@@ -13,5 +13,6 @@ namespace TreeBuilder
         public static readonly RoutedUICommand Options = new RoutedUICommand("Open options window", "Options", typeof(MainWindow));
         public static readonly RoutedUICommand About = new RoutedUICommand("Open about window", "About", typeof(MainWindow));
         public static readonly RoutedUICommand SaveAll = new RoutedUICommand("Save all open documents", "SaveAll", typeof(MainWindow));
+        public static readonly RoutedUICommand SaveAsImage = new RoutedUICommand("Save the tree as an image", "SaveAsImage", typeof(MainWindow));
     }
 }

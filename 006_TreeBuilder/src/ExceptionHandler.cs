@@ -18,7 +18,7 @@ namespace TreeBuilder
             }
             catch (Exception ex)
             {
-                MsgBox.Show("An exception occured:" + Environment.NewLine + ex, "Exception", null, MsgBoxButtons.OK, MsgBoxImages.Stop, null);
+                MsgBox.Show("An exception occured:" + Environment.NewLine + ex, "Exception", null, MsgBoxButtons.Ok, MsgBoxImages.Stop, null);
                 return false;
             }
         }

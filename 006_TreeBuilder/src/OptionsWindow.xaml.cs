@@ -55,9 +55,9 @@ namespace TreeBuilder
 			InitializeLineTab(new SolidColorBrush(LineSettings.Default.Stroke),
 				LineSettings.Default.DashStyle, LineSettings.Default.Thickness);
 
-			InitializeArrowTab(new SolidColorBrush(ArrowSettings.Default.Stroke),
-				ArrowSettings.Default.DashStyle, ArrowSettings.Default.Thickness,
-				ArrowSettings.Default.VerticalOffset);
+			InitializeArrowTab(new SolidColorBrush(Settings.ArrowSettings.Default.Stroke),
+				Settings.ArrowSettings.Default.DashStyle, Settings.ArrowSettings.Default.Thickness,
+				Settings.ArrowSettings.Default.VerticalOffset);
 
 			InitializeTrianglesTab(new SolidColorBrush(TriangleSettings.Default.Stroke),
 				TriangleSettings.Default.DashStyle, TriangleSettings.Default.Thickness);
@@ -196,6 +196,7 @@ namespace TreeBuilder
 		private void ApplyGeneralSettings()
 		{
 			ApplicationSettings.Default.CheckUpdates = CheckUpdatesCheckBox.IsChecked.Value;
+			ApplicationSettings.Default.Save();
 		}
 
 		private void ApplyFrameSettings()
@@ -265,18 +266,18 @@ namespace TreeBuilder
 		private void ApplyArrowSettings()
 		{
 			if (ArrowThicknessBox.Text.Length > 0)
-				ArrowSettings.Default.Thickness = Double.
+				Settings.ArrowSettings.Default.Thickness = Double.
 					Parse(ArrowThicknessBox.Text.Replace(",", "."), CultureInfo.InvariantCulture);
 
-			ArrowSettings.Default.DashStyle = DoubleCollection.Parse(ArrowDashesBox.Text.Replace(",", "."));
+			Settings.ArrowSettings.Default.DashStyle = DoubleCollection.Parse(ArrowDashesBox.Text.Replace(",", "."));
 
-			ArrowSettings.Default.Stroke = ((SolidColorBrush)ArrowColorRectangle.Fill).Color;
+			Settings.ArrowSettings.Default.Stroke = ((SolidColorBrush)ArrowColorRectangle.Fill).Color;
 
 			if (ArrowVerticalOffsetBox.Text.Length > 0)
-				ArrowSettings.Default.VerticalOffset = Double.
+				Settings.ArrowSettings.Default.VerticalOffset = Double.
 					Parse(ArrowVerticalOffsetBox.Text.Replace(",", "."), CultureInfo.InvariantCulture);
 
-			ArrowSettings.Default.Save();
+			Settings.ArrowSettings.Default.Save();
 		}
 
 		private void ApplyLineSettings()

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Drarenor.Controls;
-using TreeBuilder.Properties;
 
 namespace TreeBuilder
 {

@@ -13,7 +13,7 @@ namespace TreeBuilder.Help
     /// <summary>
     /// Interaction logic for HelpWindow.xaml
     /// </summary>
-    public partial class HelpWindow : NavigationWindow
+    public partial class HelpWindow : Window
     {
         public HelpWindow()
         {
@@ -49,6 +49,7 @@ namespace TreeBuilder.Help
 
         private void NavigationWindow_Loaded(object sender, RoutedEventArgs e)
         {
+            HelpFrame.Navigate(new Uri("/Help/GeneralInfoPage.xaml", UriKind.Relative));
         }
 
         private void GoToPage_Executed(object sender, ExecutedRoutedEventArgs e)
