@@ -6,7 +6,7 @@ namespace TreeBuilder.Help {
 	/// </summary>
 	public partial class GeneralInfoPage : Page {
 		/// <summary>
-		/// InitializeComponent loads GeneralInfoPage.xaml, which declares no child elements.
+		/// InitializeComponent loads GeneralInfoPage.xaml, which holds the page's text.
 		/// </summary>
 		public GeneralInfoPage() {
 			InitializeComponent();

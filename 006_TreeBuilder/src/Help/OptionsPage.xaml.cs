@@ -6,7 +6,7 @@ namespace TreeBuilder.Help {
 	/// </summary>
 	public partial class OptionsPage : Page {
 		/// <summary>
-		/// InitializeComponent loads OptionsPage.xaml, which declares no child elements.
+		/// InitializeComponent loads OptionsPage.xaml, which holds the page's text.
 		/// </summary>
 		public OptionsPage() {
 			InitializeComponent();

@@ -6,7 +6,7 @@ namespace TreeBuilder.Help {
 	/// </summary>
 	public partial class SavingTheTreePage : Page {
 		/// <summary>
-		/// InitializeComponent loads SavingTheTreePage.xaml, which declares no child elements.
+		/// InitializeComponent loads SavingTheTreePage.xaml, which holds the page's text.
 		/// </summary>
 		public SavingTheTreePage() {
 			InitializeComponent();
