@@ -193,17 +193,20 @@ namespace TreeBuilder
                 return;
 
             var builder = new BitmapBuilder(ImageSettings.Default.FrameThickness, ImageSettings.Default.DpiX, ImageSettings.Default.DpiY);
-            var page = new Image
+            _exceptionHandler.Attempt(() =>
             {
-                Source = builder.BuildImage(CurrentTree),
-                Stretch = Stretch.Uniform,
-                StretchDirection = StretchDirection.DownOnly,
-                Margin = new Thickness(ApplicationSettings.Default.PrinterBorders)
-            };
-            var size = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
-            page.Measure(size);
-            page.Arrange(new Rect(size));
-            dialog.PrintVisual(page, CurrentTree.Title);
+                var page = new Image
+                {
+                    Source = builder.BuildImage(CurrentTree),
+                    Stretch = Stretch.Uniform,
+                    StretchDirection = StretchDirection.DownOnly,
+                    Margin = new Thickness(ApplicationSettings.Default.PrinterBorders)
+                };
+                var size = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
+                page.Measure(size);
+                page.Arrange(new Rect(size));
+                dialog.PrintVisual(page, CurrentTree.Title);
+            });
         }
 
         private void Undo_CanExecute(object sender, CanExecuteRoutedEventArgs e)

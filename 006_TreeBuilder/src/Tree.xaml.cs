@@ -26,7 +26,11 @@ namespace TreeBuilder
 
         private NodeBinding _binding;
         private List<INode> _draggedNodes;
-        private Dictionary<string, object> _snapshot;
+        /// <summary>
+        /// A menu's dialog (a colour or a font) opens and closes while its menu is open, so each
+        /// close takes the snapshot of its own open.
+        /// </summary>
+        private readonly Stack<Dictionary<string, object>> _snapshots = new Stack<Dictionary<string, object>>();
         private Point? _frameStart;
         private NodeFrame _newFrame;
 
@@ -170,12 +174,14 @@ namespace TreeBuilder
 
         private void JoinMenu(IMenuChangeableObject obj)
         {
-            obj.MenuOpened += (sender, e) => _snapshot = e.Obj.MakeSnapshot();
+            obj.MenuOpened += (sender, e) => _snapshots.Push(e.Obj.MakeSnapshot());
             obj.MenuClosed += (sender, e) =>
             {
-                var snapshot = _snapshot;
-                _snapshot = null;
-                if (snapshot != null && e.Obj.DetectChanges(snapshot))
+                if (_snapshots.Count == 0)
+                    return;
+
+                var snapshot = _snapshots.Pop();
+                if (e.Obj.DetectChanges(snapshot))
                 {
                     History.ExecuteAction(new SnapshotAction(e.Obj, snapshot, e.Obj.MakeSnapshot()));
                 }
