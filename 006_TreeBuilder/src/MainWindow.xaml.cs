@@ -173,13 +173,21 @@ namespace TreeBuilder
             }
         }
 
+        /// <summary>
+        /// Images and prints share the margins and resolution of the image options.
+        /// </summary>
+        private static BitmapBuilder CreateBitmapBuilder()
+        {
+            return new BitmapBuilder(ImageSettings.Default.FrameThickness, ImageSettings.Default.DpiX, ImageSettings.Default.DpiY);
+        }
+
         private void SaveAsImage_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             var dialog = new SaveFileDialog { Filter = ImageFilter, FilterIndex = 3 };
             if (dialog.ShowDialog(this) != true)
                 return;
 
-            var builder = new BitmapBuilder(ImageSettings.Default.FrameThickness, ImageSettings.Default.DpiX, ImageSettings.Default.DpiY);
+            var builder = CreateBitmapBuilder();
             _exceptionHandler.Attempt(() => builder.SaveImage(CurrentTree, dialog.FileName, ImageExtensions[dialog.FilterIndex - 1]));
         }
 
@@ -192,7 +200,7 @@ namespace TreeBuilder
             if (dialog.ShowDialog() != true)
                 return;
 
-            var builder = new BitmapBuilder(ImageSettings.Default.FrameThickness, ImageSettings.Default.DpiX, ImageSettings.Default.DpiY);
+            var builder = CreateBitmapBuilder();
             _exceptionHandler.Attempt(() =>
             {
                 var page = new Image
