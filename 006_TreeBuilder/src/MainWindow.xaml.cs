@@ -86,6 +86,8 @@ namespace TreeBuilder
         /// </summary>
         private bool ConfirmClose(Tree tree)
         {
+            // Leaving a node's text box ends its edit, which reaches the history and marks the tree.
+            Keyboard.ClearFocus();
             if (!tree.IsModified)
                 return true;
 
@@ -158,6 +160,7 @@ namespace TreeBuilder
 
         private void SaveAll_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            Keyboard.ClearFocus();
             foreach (var tree in Trees.Where(x => x.IsModified))
             {
                 Save(tree);
@@ -225,6 +228,7 @@ namespace TreeBuilder
         private void Undo_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             CurrentTree.History.Undo();
+            CurrentTree.SetModified(true);
         }
 
         private void Redo_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -235,6 +239,7 @@ namespace TreeBuilder
         private void Redo_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             CurrentTree.History.Redo();
+            CurrentTree.SetModified(true);
         }
 
         private void Options_Executed(object sender, ExecutedRoutedEventArgs e)

@@ -66,7 +66,7 @@ namespace TreeBuilder
             get { return Nodes.Where(x => x.IsSelected); }
         }
 
-        private void SetModified(bool isModified)
+        public void SetModified(bool isModified)
         {
             IsModified = isModified;
             Title = (FileName == null ? "New tree" : Path.GetFileName(FileName)) + (isModified ? "*" : "");
