@@ -27,8 +27,12 @@ namespace Microsoft.Samples.CustomControls
             "SelectedFontFamily", typeof(FontFamily), typeof(FontChooser),
             new PropertyMetadata(SystemFonts.MessageFontFamily, (d, e) => ((FontChooser)d).RefreshTypefaces()));
 
+        /// <summary>
+        /// A size that is not above zero is refused, so the size box shows a binding error and the
+        /// last good size stays.
+        /// </summary>
         public static readonly DependencyProperty SelectedFontSizeProperty = DependencyProperty.Register(
-            "SelectedFontSize", typeof(double), typeof(FontChooser), new PropertyMetadata(12.0));
+            "SelectedFontSize", typeof(double), typeof(FontChooser), new PropertyMetadata(12.0), x => (double)x > 0);
 
         public static readonly DependencyProperty SelectedFontStretchProperty = DependencyProperty.Register(
             "SelectedFontStretch", typeof(FontStretch), typeof(FontChooser), new PropertyMetadata(FontStretches.Normal));

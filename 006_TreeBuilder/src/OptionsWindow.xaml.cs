@@ -307,15 +307,15 @@ namespace TreeBuilder
 
 		private void ApplyImageSettings()
 		{
-			var left = Double.Parse(FrameMarginLeftBox.Value);
-			var top = Double.Parse(FrameMarginTopBox.Value);
-			var right = Double.Parse(FrameMarginRightBox.Value);
-			var bottom = Double.Parse(FrameMarginBottomBox.Value);
+			var left = Double.Parse(FrameMarginLeftBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
+			var top = Double.Parse(FrameMarginTopBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
+			var right = Double.Parse(FrameMarginRightBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
+			var bottom = Double.Parse(FrameMarginBottomBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
 
 			ImageSettings.Default.FrameThickness = new Thickness(left, top, right, bottom);
 
-			var dpiX = Double.Parse(ImageDpiXBox.Value);
-			var dpiY = Double.Parse(ImageDpiYBox.Value);
+			var dpiX = Double.Parse(ImageDpiXBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
+			var dpiY = Double.Parse(ImageDpiYBox.Value.Replace(",", "."), CultureInfo.InvariantCulture);
 
 			ImageSettings.Default.DpiX = dpiX;
 			ImageSettings.Default.DpiY = dpiY;

@@ -17,9 +17,9 @@ namespace Drarenor.Controls
 
     /// <summary>
     /// A text box that takes only text its handlers accept: typing that fails Validate is refused,
-    /// and when editing ends a text that fails FinalValidation goes back to Value, the last
-    /// accepted text. A binding on Text reaches its source only when an edit ends with accepted
-    /// text.
+    /// and when editing ends a text that fails FinalValidation goes back to the text the box held
+    /// when the edit began. A binding on Text reaches its source only when an edit ends with
+    /// accepted text.
     /// </summary>
     public class ValidatableTextBox : TextBox
     {
@@ -49,7 +49,8 @@ namespace Drarenor.Controls
         public event TextValidationHandler FinalValidation;
 
         /// <summary>
-        /// The last text that passed FinalValidation.
+        /// The last text that passed FinalValidation, or the edit's starting text once an edit ends
+        /// with a text that fails it.
         /// </summary>
         public string Value { get; private set; }
 
@@ -97,6 +98,7 @@ namespace Drarenor.Controls
         {
             if (Text != Value)
             {
+                Value = _textAtEditStart;
                 Text = Value;
             }
 
