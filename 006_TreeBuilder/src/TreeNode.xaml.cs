@@ -570,7 +570,11 @@ namespace TreeBuilder
 
         private void TextBox_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Raised on every left click, before the Ctrl check. A pending link can therefore
+            // A click in the open context menu is routed here too; focusing the text box would
+            // close the menu, so such clicks are left to the menu.
+            if (TextBox.ContextMenu.IsOpen)
+                return;
+            // Raised on every other left click, before the Ctrl check. A pending link can therefore
             // complete on this node whether or not Ctrl is held.
             OnCompleteBinding(sender, new CompleteBindingEventArgs(this));
             // Ctrl-click only reports selection and marks the event handled, so the text box does
@@ -961,8 +965,7 @@ namespace TreeBuilder
 
             var newText = TextBox.Text;
             var oldText = _previousText;
-            // Reports only text that differs from the last reported value. _previousText starts as
-            // "", so the first reported edit carries an empty old text.
+            // Reports only text that differs from the text held when editing began.
             if (newText == oldText)
                 return;
             OnTextChanged(sender, new NodeTextChangedEventArgs(this, oldText, newText));
@@ -980,6 +983,8 @@ namespace TreeBuilder
                 // edit.
                 _textWasChanged = false;
             }
+            // A loaded, pasted or undone text is where this edit begins.
+            _previousText = TextBox.Text;
         }
     }
 }
