@@ -274,6 +274,9 @@ namespace TreeBuilder
             set
             {
                 SetValue(DesiredThicknessProperty, value);
+                // The stroke follows at once, from the menu and from undo and redo alike.
+                NormalizePathThickness();
+                RedrawFrame();
             }
         }
 
@@ -303,6 +306,8 @@ namespace TreeBuilder
             // 8 gets min(5, 8) = 5, raised to MinBinderThickness if that is larger.
             MainPath.StrokeThickness = Math.Min(Math.Min(Size.Width, Size.Height) / 4, DesiredThickness);
             MainPath.StrokeThickness = Math.Max(MainPath.StrokeThickness, ApplicationSettings.Default.MinBinderThickness);
+            // The stroke that MouseLeave puts back after a hover.
+            RealThickness = MainPath.StrokeThickness;
 	    }
 
 	    private void RedrawFrame()
@@ -668,6 +673,8 @@ namespace TreeBuilder
             // the press from reaching the canvas below.
             OnCompleteBinding(sender, new CompleteBindingEventArgs(this));
             OnSelected(sender, new SelectionEventArgs(this));
+            // Focus shows the button panel and takes the Delete key, as a right-click does.
+            Focus();
 			e.Handled = true;
         }
 
