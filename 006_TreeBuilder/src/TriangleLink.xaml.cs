@@ -158,6 +158,7 @@ namespace TreeBuilder {
         private void Initialize(Color color, double thickness, DoubleCollection dashArray) {
             Line.Stroke = new SolidColorBrush(color);
             Line.StrokeThickness = thickness;
+            RealThickness = thickness;
             Line.StrokeDashArray = dashArray;
 
             // Names declared inside the context menu resolve through this control's INameScope,
@@ -225,11 +226,19 @@ namespace TreeBuilder {
 
         #endregion
 
+        /// <summary>
+        /// The menu's thickness box edits the line's own stroke, so a hover widening ends first,
+        /// and the stroke it leaves becomes RealThickness unless a new hover has taken it already.
+        /// </summary>
         private void Menu_OnOpened(object sender, RoutedEventArgs e) {
+            if (_thicknessChanged)
+                NormalizeThickness();
             OnMenuOpened(this, new MenuChangesEventArgs(this));
         }
 
         private void Menu_OnClosed(object sender, RoutedEventArgs e) {
+            if (!_thicknessChanged)
+                RealThickness = Line.StrokeThickness;
             OnMenuClosed(this, new MenuChangesEventArgs(this));
         }
 
@@ -307,12 +316,12 @@ namespace TreeBuilder {
         }
 
         /// <summary>
-        /// Only keys present in the snapshot are restored. Thickness is restored to RealThickness,
-        /// not to the line's StrokeThickness.
+        /// Only keys present in the snapshot are restored. Thickness is restored to RealThickness
+        /// and to the line's StrokeThickness.
         /// </summary>
         public void RestoreSnapshop(Dictionary<string, object> snapshot) {
             if (snapshot.ContainsKey("Thickness") && (RealThickness != (double)snapshot["Thickness"]))
-                RealThickness = (double)snapshot["Thickness"];
+                Line.StrokeThickness = RealThickness = (double)snapshot["Thickness"];
             if (snapshot.ContainsKey("Dashes") && (Line.StrokeDashArray != (DoubleCollection)snapshot["Dashes"]))
                 Line.StrokeDashArray = (DoubleCollection)snapshot["Dashes"];
             if (snapshot.ContainsKey("Brush") && (Line.Stroke != (Brush)snapshot["Brush"]))
