@@ -92,8 +92,8 @@ namespace TreeBuilder
 					((Canvas) oldParent).Children.Remove(_head);
 
 				// The check stops the head being added twice when the parent has not really
-				// changed, or when a delete's undo has already put it back.
-				if (Parent != null && Parent != oldParent && !((Canvas)Parent).Children.Contains(_head))
+				// changed.
+				if (Parent != null && Parent != oldParent)
 					((Canvas)Parent).Children.Add(_head);
 
 				RefreshHeadPosition();
@@ -280,11 +280,10 @@ namespace TreeBuilder
 
 		private void DeleteMenuItem_Click(object sender, RoutedEventArgs e)
 		{
-			// The two callbacks take the head off the canvas and put it back, so deleting the
-			// arrow and undoing the delete also cover the head.
+			// The callback takes the head off the canvas with the arrow. On undo the head is left to
+			// OnVisualParentChanged, which puts it back after the arrow.
 			OnDelete(sender, new DeleteBinderEventArgs(this,
-								canvas => canvas.Children.Remove(_head),
-								canvas => canvas.Children.Add(_head)));
+								canvas => canvas.Children.Remove(_head)));
 		}
 
 		private void ColorRectangle_MouseLeftButtonUp(object sender, RoutedEventArgs routedEventArgs)
