@@ -349,13 +349,19 @@ namespace TreeBuilder
             if (_frameStart == null)
                 return;
 
+            var position = e.GetPosition(TreeCanvas);
             if (_newFrame == null)
             {
+                // A click, with the hand's slight movement, draws no frame.
+                if (Math.Abs(position.X - _frameStart.Value.X) < SystemParameters.MinimumHorizontalDragDistance &&
+                    Math.Abs(position.Y - _frameStart.Value.Y) < SystemParameters.MinimumVerticalDragDistance)
+                    return;
+
                 _newFrame = new NodeFrame();
                 Join(_newFrame);
                 TreeCanvas.Children.Add(_newFrame);
             }
-            var rect = new Rect(_frameStart.Value, e.GetPosition(TreeCanvas));
+            var rect = new Rect(_frameStart.Value, position);
             _newFrame.Size = rect.Size;
             _newFrame.TopCenter = new Point(rect.X + rect.Width / 2, rect.Y);
         }
