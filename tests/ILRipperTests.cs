@@ -64,6 +64,17 @@ namespace Tests
         }
 
         [Fact]
+        public void OneArgumentLeavesAFolderNamedAfterTheSourceAsItIs()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_folder, "Drarenor.Utils")).FullName;
+            var source = Path.Combine(folder, "Drarenor.Utils.dll");
+            File.Copy(_source, source);
+
+            Assert.Contains("Created", Run(source));
+            Assert.True(File.Exists(Path.Combine(folder, "Drarenor.Utils_i.dll")));
+        }
+
+        [Fact]
         public void AFolderDestinationKeepsTheSourceName()
         {
             var destination = Path.Combine(_folder, "out") + Path.DirectorySeparatorChar;

@@ -16,10 +16,8 @@ namespace Autodesk.AutoCAD.Build.Utils
         {
             inputassemblyname = Path.GetFullPath( inputassemblyname );
             string filename = Path.GetFileNameWithoutExtension( inputassemblyname );
-            // Replace swaps every occurrence of the base name in the full path, so a folder whose
-            // name contains the file's base name is renamed too; for C:\accui\accui.dll this
-            // yields C:\accui_i\accui_i.dll.
-            string oname = inputassemblyname.Replace( filename, filename + "_i" );
+            // Only the file name takes the "_i"; C:\accui\accui.dll yields C:\accui\accui_i.dll.
+            string oname = Path.Combine( Path.GetDirectoryName( inputassemblyname ), filename + "_i" + Path.GetExtension( inputassemblyname ) );
 
             return GenerateRippedAssembly( Path.GetDirectoryName( inputassemblyname ),
                     Path.GetFileName( inputassemblyname ),
