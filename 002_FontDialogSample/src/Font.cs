@@ -5,6 +5,7 @@ using Microsoft.Samples.CustomControls;
 using System.Windows.Documents;
 using System.Xml.Serialization;
 using System.Xml.Schema;
+using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using System.Windows.Markup;
@@ -163,13 +164,61 @@ namespace FontDialogSample
         {
             XDocument document = XDocument.Load(reader);
             XElement root = document.Root;
-            FontFamily = (FontFamily)XamlReader.Parse(root.Element("FontFamily").Value);
+            FontFamily = (FontFamily)ParseXaml(root.Element("FontFamily").Value);
             FontSize = double.Parse(root.Element("FontSize").Value);
-            FontStretch = (FontStretch)XamlReader.Parse(root.Element("FontStretch").Value);
-            FontStyle = (FontStyle)XamlReader.Parse(root.Element("FontStyle").Value);
-            FontWeight = (FontWeight)XamlReader.Parse(root.Element("FontWeight").Value);
-            TextDecorations = (TextDecorationCollection)XamlReader.Parse(root.Element("TextDecorations").Value);
-            Foreground = (Brush)XamlReader.Parse(root.Element("Foreground").Value);
+            FontStretch = (FontStretch)ParseXaml(root.Element("FontStretch").Value);
+            FontStyle = (FontStyle)ParseXaml(root.Element("FontStyle").Value);
+            FontWeight = (FontWeight)ParseXaml(root.Element("FontWeight").Value);
+            TextDecorations = (TextDecorationCollection)ParseXaml(root.Element("TextDecorations").Value);
+            Foreground = (Brush)ParseXaml(root.Element("Foreground").Value);
+        }
+
+        /// <summary>
+        /// The types that the XAML of a font's values is built of: the values themselves, plain and
+        /// gradient brushes, decorations with their pens, transforms and x:Null.
+        /// </summary>
+        private static readonly Type[] XamlTypes =
+        {
+            typeof(FontFamily), typeof(FontStretch), typeof(FontStyle), typeof(FontWeight),
+            typeof(SolidColorBrush), typeof(GradientBrush), typeof(GradientStopCollection), typeof(GradientStop), typeof(Transform),
+            typeof(TextDecorationCollection), typeof(TextDecoration), typeof(Pen), typeof(DashStyle), typeof(DoubleCollection),
+            typeof(NullExtension)
+        };
+
+        /// <summary>
+        /// True for the types that the XAML of a font's values is built of; any other object, an
+        /// image source for one, is refused before it is built.
+        /// </summary>
+        public static bool IsFontXamlType(Type type)
+        {
+            return type != null && XamlTypes.Any(x => x.IsAssignableFrom(type));
+        }
+
+        /// <summary>
+        /// Walks the XAML once before parsing it and throws XamlParseException on an object that
+        /// IsFontXamlType refuses or on a directive other than content, so XamlReader.Parse builds
+        /// nothing but a font's values.
+        /// </summary>
+        private static object ParseXaml(string xaml)
+        {
+            using (XmlReader xmlReader = XmlReader.Create(new StringReader(xaml)))
+            using (System.Xaml.XamlXmlReader xamlReader = new System.Xaml.XamlXmlReader(xmlReader, XamlReader.GetWpfSchemaContext()))
+            {
+                while (xamlReader.Read())
+                {
+                    if ((xamlReader.NodeType == System.Xaml.XamlNodeType.StartObject && !IsFontXamlType(xamlReader.Type.UnderlyingType))
+                        || (xamlReader.NodeType == System.Xaml.XamlNodeType.StartMember && xamlReader.Member.IsDirective
+                            && xamlReader.Member != System.Xaml.XamlLanguage.Items
+                            && xamlReader.Member != System.Xaml.XamlLanguage.Initialization
+                            && xamlReader.Member != System.Xaml.XamlLanguage.PositionalParameters
+                            && xamlReader.Member != System.Xaml.XamlLanguage.Space))
+                    {
+                        throw new XamlParseException("Unexpected content in a font's XAML.");
+                    }
+                }
+            }
+
+            return XamlReader.Parse(xaml);
         }
 
         public void WriteXml(XmlWriter writer)
@@ -208,7 +257,7 @@ namespace FontDialogSample
 
         public override int GetHashCode()
         {
-            object[] values = new object[] { FontFamily, FontSize, FontStretch, FontStyle, FontWeight, Foreground, TextDecorations };
+            object[] values = new object[] { ToXaml(FontFamily), FontSize, FontStretch, FontStyle, FontWeight, ToXaml(Foreground), ToXaml(TextDecorations) };
             return values.Select(x => x == null ? 0 : x.GetHashCode()).Aggregate((x, y) => x ^ y);
         }
 
@@ -218,13 +267,22 @@ namespace FontDialogSample
             {
                 return false;
             }
-            return (object)FontFamily == (object)other.FontFamily
+            return ToXaml(FontFamily) == ToXaml(other.FontFamily)
                 && FontSize == other.FontSize
                 && FontStretch == other.FontStretch
                 && FontStyle == other.FontStyle
                 && FontWeight == other.FontWeight
-                && (object)Foreground == (object)other.Foreground
-                && (object)TextDecorations == (object)other.TextDecorations;
+                && ToXaml(Foreground) == ToXaml(other.Foreground)
+                && ToXaml(TextDecorations) == ToXaml(other.TextDecorations);
+        }
+
+        /// <summary>
+        /// The XAML that WriteXml stores for a value, or null, so that families, brushes and
+        /// decorations compare by value and not by reference.
+        /// </summary>
+        private static string ToXaml(object value)
+        {
+            return value == null ? null : XamlWriter.Save(value);
         }
     }
 }

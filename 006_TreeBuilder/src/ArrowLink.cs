@@ -343,7 +343,7 @@ namespace TreeBuilder
 					if (xamlReader.NodeType == System.Xaml.XamlNodeType.StartObject)
 					{
 						Type type = xamlReader.Type.UnderlyingType;
-						if (type == null || !(expectedType.IsAssignableFrom(type) || typeof(Freezable).IsAssignableFrom(type) || type == typeof(NullExtension)))
+						if (type == null || !(expectedType.IsAssignableFrom(type) || type == typeof(NullExtension)))
 							throw new XamlParseException("Unexpected object type in XAML content.");
 					}
 					else if (xamlReader.NodeType == System.Xaml.XamlNodeType.StartMember && xamlReader.Member.IsDirective

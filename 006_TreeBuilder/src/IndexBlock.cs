@@ -133,8 +133,8 @@ namespace TreeBuilder
 		}
 
 		/// <summary>
-		/// Walks the XAML once before parsing it, allowing only objects of the expected type, any
-		/// Freezable, or x:Null, and only the listed XAML directives. Anything else throws
+		/// Walks the XAML once before parsing it, allowing only the objects that a font's values are
+		/// built of (Font.IsFontXamlType) and only the listed XAML directives. Anything else throws
 		/// XamlParseException before XamlReader.Parse builds an object.
 		/// </summary>
 		private static object ParseXaml(string xaml, Type expectedType)
@@ -148,7 +148,7 @@ namespace TreeBuilder
 					if (xamlReader.NodeType == System.Xaml.XamlNodeType.StartObject)
 					{
 						Type type = xamlReader.Type.UnderlyingType;
-						if (type == null || !(expectedType.IsAssignableFrom(type) || typeof(Freezable).IsAssignableFrom(type) || type == typeof(NullExtension)))
+						if (!FontDialogSample.Font.IsFontXamlType(type))
 							throw new XamlParseException("Unexpected object type in XAML content.");
 					}
 					else if (xamlReader.NodeType == System.Xaml.XamlNodeType.StartMember && xamlReader.Member.IsDirective

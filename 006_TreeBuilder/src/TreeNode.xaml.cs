@@ -673,10 +673,10 @@ namespace TreeBuilder
                 // owner type is the part that gets checked.
                 var typeName = element.Name.LocalName.Split('.')[0];
                 // A name is accepted only if it resolves to a public type in the assembly that
-                // defines Brush, under System.Windows.Media or System.Windows. Any other name
-                // fails the check below.
+                // defines Brush, under System.Windows.Media or System.Windows, that a font's values
+                // are built of. Any other name fails the check below.
                 var type = assembly.GetType("System.Windows.Media." + typeName) ?? assembly.GetType("System.Windows." + typeName);
-                if (element.Name.NamespaceName != PresentationNamespace || type == null || !type.IsPublic)
+                if (element.Name.NamespaceName != PresentationNamespace || type == null || !type.IsPublic || !Font.IsFontXamlType(type))
                     throw new XamlParseException("Unexpected element " + element.Name + " in font value.");
 
                 // Attributes in a namespace (for example x:Class) are rejected, as are values
