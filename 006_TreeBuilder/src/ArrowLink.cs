@@ -447,8 +447,12 @@ namespace TreeBuilder
 		/// </summary>
 		public void RestoreSnapshop(Dictionary<string, object> snapshot)
 		{
+			// The head's size follows the thickness, so the points are refreshed with it.
 			if (snapshot.ContainsKey("Thickness") && MainPath.StrokeThickness != (double) snapshot["Thickness"])
+			{
 				MainPath.StrokeThickness = (double) snapshot["Thickness"];
+				RefreshPoints();
+			}
 
 			if (snapshot.ContainsKey("Dashes") && MainPath.StrokeDashArray != (DoubleCollection) snapshot["Dashes"])
 				MainPath.StrokeDashArray = (DoubleCollection) snapshot["Dashes"];

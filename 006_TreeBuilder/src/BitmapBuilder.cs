@@ -257,7 +257,6 @@ namespace TreeBuilder
                 // With no nodes the bounds are an empty rectangle at the origin, and index blocks
                 // and arrows may still widen it.
                 minX = minY = maxX = maxY = 0;
-                return;
             }
 
             var indexes = tree.TreeCanvas.Children.OfType<IndexBlock>().ToList();

@@ -370,7 +370,7 @@ namespace TreeBuilder
 	    {
 	        get
 	        {
-	            var x = Canvas.GetLeft(this);
+	            var x = LeftCenter.X;
                 var y = Canvas.GetTop(this) + ButtonPanel.ActualHeight;
 	            var width = MainPath.ActualWidth;
 	            var height = MainPath.ActualHeight;
@@ -739,7 +739,7 @@ namespace TreeBuilder
             if (!ValidatableTextBox.ParseDouble(arg))
                 return false;
 
-            var val = double.Parse(arg.Replace(",", "."));
+            var val = double.Parse(arg.Replace(",", "."), CultureInfo.InvariantCulture);
 
             if (val < ApplicationSettings.Default.MinimalFrameSize)
             {

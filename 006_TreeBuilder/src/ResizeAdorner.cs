@@ -122,6 +122,10 @@ namespace TreeBuilder
             // Width and height never go below MinSize.
             double nWidth = Math.Max(MinSize.Width, Frame.Size.Width + hDelta);
             double nHeight = Math.Max(MinSize.Height, Frame.Size.Height + vDelta);
+            // The edge moves by what the size really changed, so a clamped size keeps the frame in
+            // place.
+            hDelta = nWidth - Frame.Size.Width;
+            vDelta = nHeight - Frame.Size.Height;
 
             Frame.Size = new Size(nWidth, nHeight);
 
@@ -129,13 +133,13 @@ namespace TreeBuilder
             // Déjà il faut utiliser la position du bord de la figure (Location retourne le borde haut-gauche). Or Left n'est ici pas relatif à tout le canvas, mais seulement aux parents directs (FrameView).
             // Et quand on dit relatif au parents direct, ça veut dire que si mon cadre contient une classe qui elle même contient une classe, et que je sélectionne cette dernière, c'est la classe intermédiaire que je vais considérer pour éffectué mes calcul. Me baser sur la dernière classe est donc impossible car elle n'est pas contenue directement dans mon cadre (NodeFrame)
             // La seule autre solution est donc de recalculer la position de la Frame par rapport à tout le canvas pour pouvoir conserver l'écart lors du resize. (mais comme il y a un scrollViewer dans une fenêtre scalable avec un zoom... c'est une joie innommable)
-            double newX = Frame.TopCenter.X + xDelta / 2;
-            // TopCenter is the middle of the top edge, so moving it by half of xDelta keeps the
-            // opposite side in place. Dragging the right edge +10 gives width +10 and centre +5,
-            // and the left edge stays put. Dragging the left edge -10 gives width +10 and centre
-            // -5, and the right edge stays put. Y moves only for top-edge drags, so bottom-edge
-            // drags keep the top fixed.
-            double newY = (!verticalMove) ? Frame.TopCenter.Y : Frame.TopCenter.Y + yDelta;
+            double newX = Frame.TopCenter.X + ((horizontalMove) ? -hDelta : hDelta) / 2;
+            // TopCenter is the middle of the top edge, so moving it by half of the width change
+            // keeps the opposite side in place. Dragging the right edge +10 gives width +10 and
+            // centre +5, and the left edge stays put. Dragging the left edge -10 gives width +10 and
+            // centre -5, and the right edge stays put. Y moves only for top-edge drags, so
+            // bottom-edge drags keep the top fixed.
+            double newY = (!verticalMove) ? Frame.TopCenter.Y : Frame.TopCenter.Y - vDelta;
 
             Frame.TopCenter = new Point(newX, newY);
         }

@@ -137,7 +137,7 @@ namespace TreeBuilder
         {
             get
             {
-                var left = Canvas.GetLeft(this);
+                var left = LeftCenter.X;
                 var top = Canvas.GetTop(this) + ButtonPanel.ActualHeight;
                 var width = TextBox.ActualWidth;
                 var height = TextBox.ActualHeight;

@@ -9,7 +9,7 @@ namespace TreeBuilder {
     public class TreeNodeBox : TextBox {
         // Using a DependencyProperty as the backing store for IsBeingPrinted.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsBeingPrintedProperty =
-            DependencyProperty.Register("IsBeingPrinted", typeof(bool), typeof(TextBox), new UIPropertyMetadata(false));
+            DependencyProperty.Register("IsBeingPrinted", typeof(bool), typeof(TreeNodeBox), new UIPropertyMetadata(false));
 
         // Using a DependencyProperty as the backing store for IsBeingLinked.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty IsBeingLinkedProperty =

@@ -48,7 +48,7 @@ namespace TreeBuilder {
                 control = new Point(To.LeftCenter.X, To.Center.Y - offset);
                 end = new Point(To.RightCenter.X, To.Center.Y - offset);
             }
-            else if (From.Center.Y - _realThickness > To.BottomCenter.Y) {
+            else if (From.Center.Y - offset > To.BottomCenter.Y) {
                 start = new Point(To.BottomCenter.X, To.BottomCenter.Y);
                 control = new Point(From.LeftCenter.X, From.Center.Y - offset);
                 end = new Point(From.RightCenter.X, From.Center.Y - offset);
